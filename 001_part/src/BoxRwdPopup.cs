@@ -31,7 +31,7 @@ public class BoxRwdPopup : PopupWindowContainer
     {
         rwds = _rwds;
         ClostButton.SetActive(false);
-        Mediation.ShowMiliAd(Mediation.show_openTreasureBox);
+        Mediation.ShowLorbetraAd(Mediation.show_openTreasureBox);
     }
 
     /// <summary>
@@ -100,6 +100,6 @@ public class BoxRwdPopup : PopupWindowContainer
 
     void OnClosed()
     {
-        Mediation.ShowMiliAd(Mediation.hide_openTreasureBox);
+        Mediation.ShowLorbetraAd(Mediation.hide_openTreasureBox);
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class CupUIScrollView : FancyScrollView.FancyScrollView<CupConfig>
+public class CupUIScrollView : SelectableScrollView<CupConfig>
 {
 
     // 数据刷新

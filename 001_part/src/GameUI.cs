@@ -310,7 +310,7 @@ public class GameUI : Panel
 
     public void OnClickPause()
     {
-        Mediation.ShowMiliAd(Mediation.show_pause);
+        Mediation.ShowLorbetraAd(Mediation.show_pause);
         Popup.Show<PausePopup>(PopupIDs.Pause);
     }
 

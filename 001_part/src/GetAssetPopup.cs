@@ -25,7 +25,7 @@ public class GetAssetPopup : PopupWindowContainer
 
     IEnumerator Start()
     {
-        Mediation.ShowMiliAd(Mediation.show_GetAdGem);
+        Mediation.ShowLorbetraAd(Mediation.show_GetAdGem);
         // Waits for Init because Start can run before it; an amount of 0 never fills the text.
         yield return new WaitUntil(() => amount != 0);
         adAmount.text = $"观看一段广告并获取{amount}钻石";
@@ -69,7 +69,7 @@ public class GetAssetPopup : PopupWindowContainer
 
     void OnClosed()
     {
-        Mediation.ShowMiliAd(Mediation.hide_GetAdGem);
+        Mediation.ShowLorbetraAd(Mediation.hide_GetAdGem);
     }
 
 }

@@ -107,7 +107,7 @@ public class MainUI : Panel
     public void OnClickDeco()
     {
         Tutorial.Instance.PassDecoTut();
-        Mediation.ShowMiliAd(Mediation.show_Upgrade);
+        Mediation.ShowLorbetraAd(Mediation.show_Upgrade);
         AudioPlayer.instance.Play(AudioSources.Instance.clickBtn);
         // Decorations open only for an unlocked world; otherwise a tip is shown instead.
         if (SaveData.playerData.IfUnlockWorldId(DecorationManager.Instance.CurrentWorldIndex))
@@ -144,7 +144,7 @@ public class MainUI : Panel
 
     public void OnClickCostume()
     {
-        Mediation.ShowMiliAd(Mediation.show_Skin);
+        Mediation.ShowLorbetraAd(Mediation.show_Skin);
         AudioPlayer.instance.Play(AudioSources.Instance.clickBtn);
         UIController.Instance.EnableScene(Panel_ID.UI_Role_Cup_Pet);
         // Moves the decoration view one step for the costume screen; Role_Cup_PetUI.OnClickClose
@@ -154,7 +154,7 @@ public class MainUI : Panel
     
     public void OnClickBox()
     {
-        Mediation.ShowMiliAd(Mediation.show_treasureBox);
+        Mediation.ShowLorbetraAd(Mediation.show_treasureBox);
         AudioPlayer.instance.Play(AudioSources.Instance.clickBtn);
         var boxesPopup = Popup.ShowEnQueue<BoxesPopup>(PopupIDs.Box, 
             ()=>
@@ -166,7 +166,7 @@ public class MainUI : Panel
 
     public void OnClickSetting()
     {
-        Mediation.ShowMiliAd(Mediation.show_setting);
+        Mediation.ShowLorbetraAd(Mediation.show_setting);
         AudioPlayer.instance.Play(AudioSources.Instance.clickBtn);
         Popup.Show<SettingPopup>(PopupIDs.Setting);
     }

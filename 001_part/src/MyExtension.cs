@@ -8,7 +8,7 @@ public static class MyExtension
     /// Animates from the label's current integer; non-numeric text logs an error and starts from 0.
     /// The final set makes the label show exactly newValue.
     /// </summary>
-    public static void Rolling2(this Text text, int newValue, float duration, Action onComplete = null)
+    public static void Rolling2(this Text text, int newValue, float duration = 0.5f, Action onComplete = null)
     {
         int oldValue = 0;
         try

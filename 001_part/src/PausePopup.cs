@@ -9,7 +9,7 @@ public class PausePopup : PopupWindowContainer
 
     public void OnClickContinue()
     {
-        Mediation.ShowMiliAd(Mediation.hide_pause);
+        Mediation.ShowLorbetraAd(Mediation.hide_pause);
         AudioPlayer.instance.Play(ScriptableSingleton<AudioSources>.Instance.clickBtn);
         Hide();
     }

@@ -3,7 +3,7 @@ using System.Linq;
 using FancyScrollView;
 using UnityEngine;
 
-public class PetUIScrollView : FancyScrollView<PetConfig>
+public class PetUIScrollView : SelectableScrollView<PetConfig>
 {
     
     /// <summary>

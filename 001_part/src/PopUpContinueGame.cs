@@ -18,7 +18,7 @@ public class PopUpContinueGame : PopupWindowContainer
         timer = 5f;
         isOver = false;
         CloseButton.SetActive(false);
-        Mediation.ShowMiliAd(Mediation.show_revive);
+        Mediation.ShowLorbetraAd(Mediation.show_revive);
         AudioPlayer.instance.Play(ScriptableSingleton<AudioSources>.Instance.gameFailAudio);
     }
 
@@ -83,6 +83,6 @@ public class PopUpContinueGame : PopupWindowContainer
 
     void OnClosed()
     {
-        Mediation.ShowMiliAd(Mediation.hide_revive);
+        Mediation.ShowLorbetraAd(Mediation.hide_revive);
     }
 }

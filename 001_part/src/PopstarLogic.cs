@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using PopStar;
 using UnityEngine;
 
 using UnityEngine.EventSystems;
@@ -776,7 +775,7 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
     }
 
     //1：替换  2：锤子  3：洗牌
-    public void PreUseTool(ToolType _tool, Action preUseAction)
+    public void PreUseTool(ToolType _tool, Action preUseAction = null)
     {
         // Tapping the active tool's button again cancels it; tapping another tool switches to it.
         // A shuffle in progress cannot be interrupted.

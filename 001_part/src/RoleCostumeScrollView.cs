@@ -3,7 +3,7 @@ using System.Linq;
 using FancyScrollView;
 using UnityEngine;
 
-public class RoleCostumeScrollView : FancyScrollView<RoleConfig>
+public class RoleCostumeScrollView : SelectableScrollView<RoleConfig>
 {
     
     /// <summary>

@@ -90,7 +90,7 @@ public class Role_Cup_PetUI : Panel
         UIController.Instance.DisableScene(Panel_ID.UI_Role_Cup_Pet);
         // Reverses the Move(1) done when MainUI opened this screen.
         DecorationManager.Instance.Move(-1);
-        Mediation.ShowMiliAd(Mediation.hide_Skin);
+        Mediation.ShowLorbetraAd(Mediation.hide_Skin);
 
 
     }

@@ -1,0 +1,9 @@
+//顺序与Block的颜色图一致
+public enum BlockColor
+{
+    Red,
+    Green,
+    Yellow,
+    Blue,
+    Purple
+}

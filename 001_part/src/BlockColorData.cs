@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BlockColorData
+{
+    public BlockColor ColorType;
+    public Color ColorValue;
+}

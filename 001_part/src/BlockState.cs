@@ -1,0 +1,5 @@
+public enum BlockState
+{
+    Moving,
+    MoveDone
+}

@@ -1,0 +1,7 @@
+public enum BlockType
+{
+    Default,
+    Normal = Default,
+    Chest,
+    Gem
+}

@@ -1,0 +1,22 @@
+public enum Event_Type
+{
+    //资产
+    PlayerAssetChange,
+    NotEnoughCoin,
+    //大世界
+    ChangeWorld,
+    BuildFinish,
+    UnlockNewRole_Cup,
+    OpenBox,
+    //道具
+    PropsAmountChange,
+    SwitchProps,
+    //游戏中
+    GameCurrentScore,
+    GameTargetScore,
+    GameDay,
+    GamePassLevel,
+    GameStartPlusScore,
+    GameBonusScore,
+    GameFlyBonus
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PropsSave
+{
+    public int Id;
+    public int remnantTimes;
+}

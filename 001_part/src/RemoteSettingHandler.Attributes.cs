@@ -1,0 +1,10 @@
+public partial class RemoteSettingHandler
+{
+    public struct userAttributes
+    {
+    }
+
+    public struct appAttributes
+    {
+    }
+}

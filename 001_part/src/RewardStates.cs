@@ -1,0 +1,6 @@
+public enum RewardStates
+{
+    locked,
+    waitingAd2Unlock,
+    unlocked
+}

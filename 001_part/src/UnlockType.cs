@@ -1,0 +1,12 @@
+public enum UnlockType
+{
+    defaultUnlock,
+    Free,
+    coin,
+    gem,
+    ad,
+    score,
+    signInTimes,
+    gameTimes,
+    Box
+}

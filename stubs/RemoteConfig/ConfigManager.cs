@@ -1,0 +1,20 @@
+// Stand-in for Unity Remote Config (Unity.RemoteConfig): FetchConfigs reads RemoteConfig.json in the
+// working directory when present (one flat JSON object, key -> value) into appConfig at once.
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace Unity.RemoteConfig
+{
+    public static class ConfigManager
+    {
+        public static RuntimeConfig appConfig = new RuntimeConfig(new JObject());
+
+        public static void FetchConfigs<T, T2>(T userAttributes, T2 appAttributes) where T : struct where T2 : struct
+        {
+            if (File.Exists("RemoteConfig.json"))
+            {
+                appConfig = new RuntimeConfig(JObject.Parse(File.ReadAllText("RemoteConfig.json")));
+            }
+        }
+    }
+}
