@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Plays the board the way a player reads it: taps the biggest group of one colour until none
+    /// is left.
+    /// </summary>
+    public static class Player
+    {
+        /// <summary>
+        /// The cells (column, row) of the biggest group of two or more, or null when none is left.
+        /// </summary>
+        public static List<(int c, int r)> BiggestGroup(string[] board)
+        {
+            List<(int c, int r)> best = null;
+            var seen = new HashSet<(int, int)>();
+            for (int r = 0; r < 10; r++)
+                for (int c = 0; c < 10; c++)
+                {
+                    var group = new List<(int c, int r)>();
+                    Fill(board, c, r, At(board, c, r), seen, group);
+                    if (group.Count >= 2 && (best == null || group.Count > best.Count)) best = group;
+                }
+            return best;
+        }
+
+        public static char At(string[] board, int c, int r)
+        {
+            return c < 0 || c > 9 || r < 0 || r > 9 ? '.' : board[9 - r][c];
+        }
+
+        static void Fill(string[] board, int c, int r, char color, HashSet<(int, int)> seen, List<(int c, int r)> group)
+        {
+            if (!"RGYBP".Contains(color) || At(board, c, r) != color || !seen.Add((c, r))) return;
+            group.Add((c, r));
+            Fill(board, c + 1, r, color, seen, group);
+            Fill(board, c - 1, r, color, seen, group);
+            Fill(board, c, r + 1, color, seen, group);
+            Fill(board, c, r - 1, color, seen, group);
+        }
+
+        /// <summary>
+        /// Taps groups until none is left, then lets the bonus and the bar finish the day.
+        /// </summary>
+        public static int PlayDay(Session session)
+        {
+            int taps = 0;
+            for (var group = BiggestGroup(session.Board()); group != null; group = BiggestGroup(session.Board()))
+            {
+                session.Run($"tapcell {group[0].c} {group[0].r}\nwait 2");
+                taps++;
+            }
+            session.Run("wait 12");
+            return taps;
+        }
+    }
+}
