@@ -49,6 +49,7 @@ public class DecorationManager : MonoBehaviour
         }
 
         CurrentWorldIndex = index;
+        SaveData.playerData.RecentWorldId = index;
         AudioPlayer.instance.Play(ScriptableSingleton<AudioSources>.Instance.changeWorld);
         showWorld();
     }

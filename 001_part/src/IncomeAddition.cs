@@ -88,14 +88,14 @@ public class IncomeAddition : MonoBehaviour
         // display by setting alpha to 0.
         float addition = GameConfig.Instance.incomeAddition * SaveData.playerData.GetAllUnlockedDecoCount();
 
-        additionText.text = $"+{GameConfig.Instance.incomeAddition * SaveData.playerData.GetAllUnlockedDecoCount() * 100}%";
+        additionText.text = $"+{GameConfig.Instance.incomeAddition * SaveData.playerData.GetAllUnlockedDecoCount() * 100:0.##}%";
         canvasGroup.alpha = addition > 0 ? 1 : 0;
         cupParticle.gameObject.SetActive(addition > 0);
     }
 
     public void OnClickBtn()
     {
-        tipsText.text = $"奶茶收益额外+{GameConfig.Instance.incomeAddition * SaveData.playerData.GetAllUnlockedDecoCount() * 100}%";
+        tipsText.text = $"奶茶收益额外+{GameConfig.Instance.incomeAddition * SaveData.playerData.GetAllUnlockedDecoCount() * 100:0.##}%";
 
         // The tip scales up over 0.4 s, stays for 1 s, then hides by snapping to zero scale.
         DOTween.Sequence().Append(tips.DOScale(1, 0.4f).SetEase(Ease.InOutBack)).AppendInterval(1).AppendCallback(() =>{

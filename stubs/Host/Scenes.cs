@@ -131,6 +131,8 @@ static class Scenes
         var mainRoot = main.transform;
         var buttons = Ui("Buttons", mainRoot, 0, 0, 1080, 1920);
         var decoBtn = Btn(buttons, "DecoBtn", -300, -700);
+        var finger = Go("Finger", decoBtn.transform);
+        finger.SetActive(false);
         var startBtn = Btn(buttons, "StartBtn", 0, -700);
         var costumeBtn = Btn(buttons, "CostumeBtn", 300, -700);
         var boxBtn = Btn(buttons, "BoxBtn", 400, 600);
@@ -145,7 +147,7 @@ static class Scenes
             "decoProceed", Label(mainRoot, "DecoProceed", "", -300, -600),
             "blackOverlay", Ui("BlackOverlay", mainRoot, 0, 0, 1080, 1920).gameObject.AddComponent<CanvasGroup>(),
             "btnsUI", buttons.gameObject.AddComponent<CanvasGroup>(), "boxIconAnimation", boxBtn.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>(),
-            "finger", Go("Finger", decoBtn.transform));
+            "finger", finger);
 
         var deco = Panel<DecoUI>(controller, Panel_ID.UI_Deco, false);
         var upgradeArea = Ui("UpgradeArea", deco.transform, 400, 200, 200, 120);
@@ -272,7 +274,7 @@ static class Scenes
 
         PopupWindow(canvas);
         var playRect = Ui("FirstPlayRect", canvas, 0, 0, 120, 60);
-        playRect.gameObject.Add<Fit2WorldPos>("worldPos", Go("FirstPlayPoint", blocks, -2.4f, -2.7f).transform, "uiCam", uiCamera);
+        playRect.gameObject.Add<Fit2WorldPos>("worldPos", Go("FirstPlayPoint", blocks, -2.4f, -2.1f).transform, "uiCam", uiCamera);
         MakeTutorial(canvas, uiCamera, 1).With("firstPlayRect", playRect.GetComponent<Fit2WorldPos>());
     }
 }
