@@ -71,6 +71,23 @@ namespace Game.Tests
             return Texts().Single(t => t.Key.EndsWith(pathEnd)).Value;
         }
 
+        /// <summary>
+        /// The paths of the active objects (object names from the root, joined by /): what the
+        /// scene shows besides its texts.
+        /// </summary>
+        public string[] Objects()
+        {
+            var engine = context.Assemblies.First(a => a.GetName().Name == "Stubs").GetType("UnityEngine.StandIn.Engine");
+            var objects = (System.Collections.IEnumerable)engine.GetProperty("LiveObjects").GetValue(null);
+            return objects.Cast<object>().Where(go => (bool)Get(go, "activeInHierarchy")).Select(go => PathOf(Get(go, "transform"))).ToArray();
+        }
+
+        static string PathOf(object transform)
+        {
+            var parent = Get(transform, "parent");
+            return (parent == null ? "" : PathOf(parent) + "/") + Get(transform, "name");
+        }
+
         public string[] Board()
         {
             return Run("board").Split('\n', StringSplitOptions.RemoveEmptyEntries);
