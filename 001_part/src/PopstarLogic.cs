@@ -212,7 +212,7 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
             Vector2 _toPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             Vector2Int p = PositionInLayout(_toPos);
 
-            if (IsInLayout(p))
+            if (IsInLayout(p) && Layout.ContainsKey(p) && !isUsingTool)
             {
                 if (isInTool)
                 {
