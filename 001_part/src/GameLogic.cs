@@ -315,13 +315,14 @@ public class GameLogic : SingletonMono<GameLogic>
     }
 
     /// <summary>
-    /// Saves when the app loses focus, but not after the day has ended.
+    /// Saves when the app loses focus, but not after the day has ended or the game was stopped
+    /// (game over, back to menu), whose board is already cleared.
     /// </summary>
     void OnApplicationFocus(bool focus)
     {
         if (!focus)
         {
-            if (!gameFinished)
+            if (!gameFinished && !stopGame)
                 Save();
         }
     }
