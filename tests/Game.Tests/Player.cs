@@ -31,6 +31,17 @@ namespace Game.Tests
             return c < 0 || c > 9 || r < 0 || r > 9 ? '.' : board[9 - r][c];
         }
 
+        /// <summary>
+        /// The board once these cells are gone: the blocks above fall, empty columns close to the left.
+        /// </summary>
+        public static string[] Without(string[] board, List<(int c, int r)> cells)
+        {
+            var cols = Enumerable.Range(0, 10).Select(c => string.Concat(Enumerable.Range(0, 10).Select(r => At(board, c, r))
+                .Where((ch, r) => ch != '.' && !cells.Contains((c, r))))).Where(col => col != "").ToList();
+            return Enumerable.Range(0, 10).Select(i => string.Concat(Enumerable.Range(0, 10)
+                .Select(c => c < cols.Count && 9 - i < cols[c].Length ? cols[c][9 - i] : '.'))).ToArray();
+        }
+
         static void Fill(string[] board, int c, int r, char color, HashSet<(int, int)> seen, List<(int c, int r)> group)
         {
             if (!"RGYBP".Contains(color) || At(board, c, r) != color || !seen.Add((c, r))) return;

@@ -88,6 +88,22 @@ namespace Game.Tests
             return (parent == null ? "" : PathOf(parent) + "/") + Get(transform, "name");
         }
 
+        /// <summary>
+        /// Every text on screen whose path holds the key, in screen order (several tips may share a path).
+        /// </summary>
+        public string[] Shown(string key)
+        {
+            return Run("screen").Split('\n').Where(l => l.StartsWith("text ") && l.Contains(key)).Select(l => l.Split(" = ")[1]).ToArray();
+        }
+
+        /// <summary>
+        /// The type of the visible popup, or null.
+        /// </summary>
+        public string Popup()
+        {
+            return Run("screen").Split('\n').FirstOrDefault(l => l.StartsWith("popup "))?.Substring(6);
+        }
+
         public string[] Board()
         {
             return Run("board").Split('\n', StringSplitOptions.RemoveEmptyEntries);
