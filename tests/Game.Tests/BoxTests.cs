@@ -140,8 +140,7 @@ namespace Game.Tests
         [Fact]
         public void BoxWonInADayOpensFromMainSceneAfterTwoSpeedUps()
         {
-            using var s = new Session(Session.TutorialPassed);
-            s.Run("seed 2\nwait 3\nclick MainUI.OnClickStartGame\nwait 3");
+            using var s = Session.InGame(2);
             Player.PlayDay(s);
             var board = s.Board();
             (int c, int r)[] Around((int c, int r) p) => new[] { (p.c + 1, p.r), (p.c - 1, p.r), (p.c, p.r + 1), (p.c, p.r - 1) };

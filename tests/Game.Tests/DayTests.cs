@@ -9,12 +9,7 @@ namespace Game.Tests
 {
     public class DayTests
     {
-        static Session Start(int seed, string profile = "")
-        {
-            var s = new Session(Session.TutorialPassed + profile);
-            s.Run($"seed {seed}\nwait 3\nclick MainUI.OnClickStartGame\nwait 3");
-            return s;
-        }
+        static Session Start(int seed, string profile = "") => Session.InGame(seed, Session.TutorialPassed + profile);
 
         // role 2 (+10% of the game's coins) in use, decoration levels 2 + 1 (+3%)
         static string Profile(int boxes, string fields = "") => ",\"playerData\":" + JsonSerializer.Serialize(("{" + fields + "'RecentUsingCostumeId':2," +

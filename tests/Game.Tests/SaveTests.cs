@@ -15,8 +15,7 @@ namespace Game.Tests
         // Starts a game and breaks the biggest group of the first board.
         static Session MidDay(int seed = 7)
         {
-            var s = new Session(Session.TutorialPassed);
-            s.Run($"seed {seed}\nwait 3\nclick MainUI.OnClickStartGame\nwait 3");
+            var s = Session.InGame(seed);
             var group = Player.BiggestGroup(s.Board());
             s.Run($"tapcell {group[0].c} {group[0].r}\nwait 2");
             return s;
@@ -27,9 +26,8 @@ namespace Game.Tests
         {
             string dir, score;
             string[] board;
-            using (var s = new Session(Session.TutorialPassed))
+            using (var s = Session.InGame(7))
             {
-                s.Run("seed 7\nwait 3\nclick MainUI.OnClickStartGame\nwait 3");
                 Player.PlayDay(s);
                 Assert.Equal("第 2 关", s.Text("Day"));
                 if (s.Run("screen").Contains("popup AdForToolPopup")) s.Run("click AdForToolPopup.OnClickClose\nwait 1");

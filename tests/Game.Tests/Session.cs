@@ -40,6 +40,16 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A new game started from MainScene on a board seeded with this seed.
+        /// </summary>
+        public static Session InGame(int seed, string prefs = TutorialPassed)
+        {
+            var session = new Session(prefs);
+            session.Run($"seed {seed}\nwait 3\nclick MainUI.OnClickStartGame\nwait 3");
+            return session;
+        }
+
+        /// <summary>
         /// Runs host commands (one a line) and returns what they printed.
         /// </summary>
         public string Run(string commands)

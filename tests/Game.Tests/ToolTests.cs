@@ -8,12 +8,7 @@ namespace Game.Tests
 {
     public class ToolTests
     {
-        static Session Game()
-        {
-            var s = new Session(Session.TutorialPassed);
-            s.Run("seed 7\nwait 3\nclick MainUI.OnClickStartGame\nwait 3");
-            return s;
-        }
+        static Session Game() => InGame(7);
 
         static char Cell(Session s, int c, int r) => Player.At(s.Board(), c, r);
 
