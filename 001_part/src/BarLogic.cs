@@ -342,11 +342,12 @@ public class BarLogic : SingletonMono<BarLogic>
     }
 
     /// <summary>
-    /// Flushes the queue over about 1.5 s in total, then outputs the item still in progress. With
+    /// Flushes the queue over about 1.5 s in total, then outputs the item that was in progress. With
     /// an empty queue the division gives infinity, which is harmless because the loop does not run.
     /// </summary>
     IEnumerator FinishWork()
     {
+        Work inProgress = currentWork;
         float waitTime = 1.5f / works.Count;
         while (works.Count > 0)
         {
@@ -354,9 +355,9 @@ public class BarLogic : SingletonMono<BarLogic>
             yield return new WaitForSeconds(waitTime);
         }
 
-        if (currentWork != null)
+        if (inProgress != null)
         {
-            Output(currentWork);
+            Output(inProgress);
         }
     }
 

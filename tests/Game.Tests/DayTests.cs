@@ -43,6 +43,9 @@ namespace Game.Tests
             return g.Count;
         }
 
+        // a group of n makes n cups of its level, sold for 1, 2, 3 or 5 (from 2, 5, 8 and 12 blocks)
+        static int Cups(int n) => n * (n < 5 ? 1 : n < 8 ? 2 : n < 12 ? 3 : 5);
+
         static bool LastTap(string[] board) => Player.BiggestGroup(Player.Without(board, Player.BiggestGroup(board))) == null;
 
         [Fact]
@@ -119,18 +122,21 @@ namespace Game.Tests
         }
 
         // the day ends when no group is left; the greedy player misses day 1 of seed 19 (945 of 1000)
-        static Session MissedDay(Session s)
+        // with cups still queued and one in the making; gives the price of the cups made
+        static int MissedDay(Session s)
         {
-            while (Player.BiggestGroup(s.Board()) != null) Tap(s);
+            int made = 0;
+            while (Player.BiggestGroup(s.Board()) != null) made += Cups(Tap(s));
             s.Run("wait 4");
             while (s.Popup() == "AdForToolPopup") s.Run("click AdForToolPopup.OnClickClose\nwait 0.5");
-            return s;
+            return made;
         }
 
         [Fact]
         public void BelowTargetTheReviveRestartsTheDayOnANewBoardOnceAGame()
         {
-            using var s = MissedDay(Start(19));
+            using var s = Start(19);
+            MissedDay(s);
             Assert.Equal("PopUpContinueGame", s.Popup());
             s.Run("click PopUpContinueGame.OnClickContinueGame\nwait 1");
             Assert.Null(s.Popup());
@@ -139,7 +145,10 @@ namespace Game.Tests
             Assert.DoesNotContain('.', string.Concat(s.Board()));
             // played on until a day is missed again: then the game is over at once
             for (int day = 0; day < 8 && s.Popup() != "PopUpGameOver"; day++)
-                Assert.NotEqual("PopUpContinueGame", MissedDay(s).Popup());
+            {
+                MissedDay(s);
+                Assert.NotEqual("PopUpContinueGame", s.Popup());
+            }
             Assert.Equal("PopUpGameOver", s.Popup());
         }
 
@@ -148,9 +157,11 @@ namespace Game.Tests
         [InlineData("click PopUpContinueGame.OnClickDontContinue", 5000)]
         public void DecliningOrTheTimeoutEndsTheGameWithTheSettlement(string decline, int best)
         {
-            using var s = MissedDay(Start(19, Profile(0, $"'BestScore':{best},'GameTimes':2,")));
+            using var s = Start(19, Profile(0, $"'BestScore':{best},'GameTimes':2,"));
+            // every cup made is sold by the day's end
+            int coins = MissedDay(s), skin = (coins + 9) / 10, deco = (coins * 3 + 99) / 100;
             Assert.Equal("PopUpContinueGame", s.Popup());
-            int coins = Saved(s, "Coin") - 1000, skin = (coins + 9) / 10, deco = (coins * 3 + 99) / 100;
+            Assert.Equal(1000 + coins, Saved(s, "Coin"));
             s.Run(decline + "\nwait 0.5");
             best = Math.Max(best, 945);
             Assert.Equal(new[] { "945", $"{best}", $"{coins}", $"+{skin}", $"+{deco}" }, s.Shown("/GameOverPopup("));
