@@ -45,9 +45,6 @@ public class PopUpGameOver : PopupWindowContainer
         coin.text = settlement.coin.ToString();
         skinCoin.text = "+" + settlement.skinCoin;
         extraCoin.text = "+" + settlement.extraCoin;
-
-        SaveData.playerData.CheckUnlockRwd(UnlockType.score);
-        SaveData.playerData.CheckUnlockRwd(UnlockType.gameTimes);
     }
 
     public void OnClickAdReward()

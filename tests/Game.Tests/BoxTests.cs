@@ -156,6 +156,7 @@ namespace Game.Tests
             CloseAdPopups();
             Assert.Equal("PopUpGameOver", Popup(s));
             s.Run("click PopUpGameOver.OnClickClose\nwait 4");
+            while (Popup(s) == "UnlockNewSkin") s.Run("click UnlockNewSkin.OnClickClose\nwait 1");
             int coins = int.Parse(s.Text("CoinText"));
             Left(7200, s, "BoxBtn/BoxTimer");
 

@@ -150,18 +150,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GameOverAfterRealPlayUnlocksByScoreAndGamesWithPopupAndRedPoint()
+        public void GoalsReachedByAGameShowTheirUnlockPopupsInTheMainSceneWithARedPoint()
         {
             using var s = new Session(Returning("\"GameTimes\":4"));
-            s.Run("seed 7\nwait 3\nclick UnlockNewSkin.OnClickClose\nwait 1\nclick MainUI.OnClickStartGame\nwait 3");
-            Player.PlayDay(s);
-            s.Run("key Space\nwait 1");
-            while (s.Run("screen").Contains("popup AdForToolPopup")) s.Run("click AdForToolPopup.OnClickClose\nwait 1");
-            Assert.True(int.Parse(s.Text("GameOverPopup(Clone)/BestScore")) >= 1000);
-            Assert.Contains("popup UnlockNewSkin", s.Run("click PopUpGameOver.OnClickClose\nscreen"));
-            Assert.Equal("小鸟", s.Text("NewSkinPopup(Clone)/Name"));
-
-            Assert.Contains("scene MainScene", s.Run("wait 3\nscreen"));
+            s.Run("seed 30\nwait 3\nclick UnlockNewSkin.OnClickClose\nwait 1\nclick MainUI.OnClickStartGame\nwait 3");
+            // the greedy player passes day 1, misses day 2 at 2495 and declines the revive
+            do
+            {
+                Player.PlayDay(s);
+                while (s.Popup() == "AdForToolPopup") s.Run("click AdForToolPopup.OnClickClose\nwait 1");
+            } while (s.Popup() == null);
+            s.Run("click PopUpContinueGame.OnClickDontContinue\nwait 1");
+            Assert.Equal("2495", s.Text("GameOverPopup(Clone)/BestScore"));
+            s.Run("click PopUpGameOver.OnClickClose\nwait 3");
+            Assert.Contains("scene MainScene", s.Run("screen"));
+            // best score 2000 and 1000, five games played
+            foreach (var name in new[] { "酷哥", "小鸟", "小兔" })
+            {
+                Assert.Equal("UnlockNewSkin", s.Popup());
+                Assert.Equal(name, s.Text("NewSkinPopup(Clone)/Name"));
+                s.Run("click UnlockNewSkin.OnClickClose\nwait 1");
+            }
             Assert.Equal(new[] { "CostumeBtn" }, RedPoints(s));
             s.Run("click MainUI.OnClickCostume\nwait 1\npress Role_Cup_PetUI.btnPet\nwait 1");
             Assert.Equal("小鸟", s.Text("PetView/Name"));

@@ -168,8 +168,6 @@ namespace Game.Tests
             Assert.Equal(1000 + coins + skin + deco, Saved(s, "Coin"));
             Assert.Equal(best, Saved(s, "BestScore"));
             Assert.Equal(3, Saved(s, "GameTimes"));
-            // cup 2 unlocks at three games
-            Assert.Contains(s.Profile().GetProperty("unlockedCups").EnumerateArray(), c => $"{c}".Contains("\"Id\":2,\"state\":1"));
             s.Run("click PopUpGameOver.OnClickClose\nwait 2");
             Assert.Contains("scene MainScene", s.Run("screen"));
         }
