@@ -1,10 +1,12 @@
 // Stand-in for Unity UI: UnityEngine.Events (UnityAction, UnityEvent), UnityEngine.UI (Graphic,
 // Text, Image, Button, Slider, GraphicRaycaster), UnityEngine.CanvasGroup and
 // UnityEngine.EventSystems (UIBehaviour, EventSystem, PointerEventData, RaycastResult). There is
-// no layout or rendering: RaycastAll hits nothing.
+// no layout or rendering: RaycastAll hits the rectangles of the raycast targets.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace UnityEngine.Events
 {
@@ -73,7 +75,30 @@ namespace UnityEngine.EventSystems
             if (current == this) current = null;
         }
 
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
+        // The active Graphics with raycastTarget under the pointer whose nearest GraphicRaycaster, on
+        // the object or above it, is enabled; later in the hierarchy is drawn on top and comes first.
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (GameObject go in Engine.LiveObjects)
+                if (go.activeInHierarchy && go.GetComponent<Graphic>() is Graphic g && g.enabled && g.raycastTarget
+                    && Raycasting(go.transform) && Hit((RectTransform)go.transform, eventData.position))
+                    raycastResults.Insert(0, new RaycastResult { gameObject = go });
+        }
+
+        static bool Raycasting(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                if (t.GetComponent<GraphicRaycaster>() is GraphicRaycaster r) return r.enabled;
+            return false;
+        }
+
+        static bool Hit(RectTransform rect, Vector2 screen)
+        {
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, screen, Camera.main, out Vector2 local);
+            Rect r = rect.rect;
+            return local.x >= r.x && local.x <= r.x + r.width && local.y >= r.y && local.y <= r.y + r.height;
+        }
     }
 
     public class BaseEventData
@@ -108,11 +133,18 @@ namespace UnityEngine.UI
         static Material defaultMaterial;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
+        [SerializeField] bool m_RaycastTarget = true;
 
         public Color color
         {
             get => m_Color;
             set => m_Color = value;
+        }
+
+        public bool raycastTarget
+        {
+            get => m_RaycastTarget;
+            set => m_RaycastTarget = value;
         }
 
         // Without a material of its own a Graphic uses the shared default UI material.

@@ -154,13 +154,12 @@ namespace Game.Tests
         {
             using var s = new Session(Returning("\"GameTimes\":4"));
             s.Run("seed 30\nwait 3\nclick UnlockNewSkin.OnClickClose\nwait 1\nclick MainUI.OnClickStartGame\nwait 3");
-            // the greedy player passes day 1, misses day 2 at 2495 and declines the revive
+            // the greedy player passes day 1, misses day 2 at 2495 and lets the revive time out
             do
             {
                 Player.PlayDay(s);
                 while (s.Popup() == "AdForToolPopup") s.Run("click AdForToolPopup.OnClickClose\nwait 1");
             } while (s.Popup() == null);
-            s.Run("click PopUpContinueGame.OnClickDontContinue\nwait 1");
             Assert.Equal("2495", s.Text("GameOverPopup(Clone)/BestScore"));
             s.Run("click PopUpGameOver.OnClickClose\nwait 3");
             Assert.Contains("scene MainScene", s.Run("screen"));

@@ -39,7 +39,7 @@ namespace Game.Tests
         static int Tap(Session s, string wait = "wait 2")
         {
             var g = Player.BiggestGroup(s.Board());
-            s.Run($"tapcell {g[0].c} {g[0].r}\n{wait}");
+            Player.Tap(s, g[0], wait);
             return g.Count;
         }
 
@@ -183,7 +183,7 @@ namespace Game.Tests
             var board = s.Board();
             var cell = Cells.Single(p => At(board, p) == special);
             var tap = Beside(cell).First(p => Beside(p).Any(q => "RGYBP".Contains(At(board, q)) && At(board, q) == At(board, p)));
-            s.Run($"tapcell {tap.c} {tap.r}\nwait 0.3");
+            Player.Tap(s, tap, "wait 0.3");
             Assert.Equal(special == 'C', s.Run("screen").Contains("panel GameBoxUI"));
             s.Run("wait 2");
             Assert.DoesNotContain(special, string.Concat(s.Board()));

@@ -53,6 +53,15 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Taps a cell, first closing the tool offer that shows every 30 s of play over the board.
+        /// </summary>
+        public static void Tap(Session session, (int c, int r) cell, string wait)
+        {
+            while (session.Popup() == "AdForToolPopup") session.Run("click AdForToolPopup.OnClickClose\nwait 0.5");
+            session.Run($"tapcell {cell.c} {cell.r}\n{wait}");
+        }
+
+        /// <summary>
         /// Taps groups until none is left, then lets the bonus and the bar finish the day.
         /// </summary>
         public static int PlayDay(Session session)
@@ -60,7 +69,7 @@ namespace Game.Tests
             int taps = 0;
             for (var group = BiggestGroup(session.Board()); group != null; group = BiggestGroup(session.Board()))
             {
-                session.Run($"tapcell {group[0].c} {group[0].r}\nwait 2");
+                Tap(session, group[0], "wait 2");
                 taps++;
             }
             session.Run("wait 12");

@@ -30,13 +30,19 @@ namespace Game.Tests
             {
                 Player.PlayDay(s);
                 Assert.Equal("第 2 关", s.Text("Day"));
-                if (s.Run("screen").Contains("popup AdForToolPopup")) s.Run("click AdForToolPopup.OnClickClose\nwait 1");
-                var group = Player.BiggestGroup(s.Board());
-                s.Run($"tapcell {group[0].c} {group[0].r}\nwait 2");
+                Player.Tap(s, Player.BiggestGroup(s.Board())[0], "wait 2");
                 board = s.Board();
                 score = s.Text("CurrentScore");
+                // the pause popup catches a tap on the board; once it is closed the tap breaks the group
+                var tap = $"tapcell {Player.BiggestGroup(board)[0].c} {Player.BiggestGroup(board)[0].r}\nwait 2";
                 Assert.Contains("popup PausePopup", s.Run("click GameUI.OnClickPause\nwait 1\nscreen"));
+                s.Run(tap);
+                Assert.Equal(board, s.Board());
+                Assert.Equal(score, s.Text("CurrentScore"));
                 Assert.DoesNotContain("popup ", s.Run("click PausePopup.OnClickContinue\nwait 1\nscreen"));
+                s.Run(tap);
+                Assert.NotEqual(board, board = s.Board());
+                score = s.Text("CurrentScore");
                 Assert.Contains("popup PausePopup", s.Run("click GameUI.OnClickPause\nwait 1\nscreen"));
                 int coin = (int)Session.Call(s.Static("GameLogic", "Instance"), "GameCoin");
                 // Losing focus while the screen fades out must not overwrite the save with the cleared board.
