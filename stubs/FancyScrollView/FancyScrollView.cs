@@ -1,7 +1,7 @@
 // Stand-in for FancyScrollView's FancyScrollView<TItemData> (namespace FancyScrollView): makes one cell
 // from its cell prefab per item under its cell container (itself when none is set), gives each its
 // item, and places the cells at (index - scroll position) * cellInterval + scrollOffset, showing only
-// those inside 0..1. Its scroller's position drives it.
+// those inside 0..1 for a scroll position given to UpdatePosition.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,6 @@ namespace FancyScrollView
 {
     public abstract class FancyScrollView<TItemData> : MonoBehaviour
     {
-        [SerializeField] protected Scroller scroller;
         [SerializeField] protected GameObject cellPrefab;
         [SerializeField] protected Transform cellContainer;
         [SerializeField] protected float cellInterval = 0.2f;
@@ -31,7 +30,6 @@ namespace FancyScrollView
             {
                 cells[i].UpdateContent(items[i]);
             }
-            scroller.OnValueChanged(UpdatePosition);
             UpdatePosition(currentPosition);
         }
 

@@ -1,7 +1,7 @@
-// Stand-in for FancyScrollView's Scroller (namespace FancyScrollView): keeps the total count, the
-// selected index and the scroll position; JumpTo and ScrollTo select an index (clamped to the count),
-// report it through OnSelectionChanged, and move the position there at once or over the duration
-// (eased out, in Update), reporting each position through OnValueChanged.
+// Stand-in for FancyScrollView's Scroller (namespace FancyScrollView): keeps the total count and the
+// scroll position; JumpTo and ScrollTo select an index (clamped to the count), report it through
+// OnSelectionChanged, and move the position there at once or over the duration (eased out, in
+// Update), reporting each position through OnValueChanged.
 using System;
 using UnityEngine;
 
@@ -18,8 +18,6 @@ namespace FancyScrollView
         bool scrolling;
         Action<float> onValueChanged;
         Action<int> onSelectionChanged;
-
-        public int SelectedIndex { get; private set; }
 
         public void SetTotalCount(int totalCount)
         {
@@ -39,8 +37,7 @@ namespace FancyScrollView
         public void JumpTo(int index)
         {
             scrolling = false;
-            Select(index);
-            UpdatePosition(SelectedIndex);
+            UpdatePosition(Select(index));
         }
 
         public void ScrollTo(int index, float duration)
@@ -50,18 +47,18 @@ namespace FancyScrollView
                 JumpTo(index);
                 return;
             }
-            Select(index);
+            scrollTarget = Select(index);
             scrollFrom = position;
-            scrollTarget = SelectedIndex;
             scrollTime = 0f;
             scrollDuration = duration;
             scrolling = true;
         }
 
-        void Select(int index)
+        int Select(int index)
         {
-            SelectedIndex = Mathf.Clamp(index, 0, Mathf.Max(0, totalCount - 1));
-            onSelectionChanged?.Invoke(SelectedIndex);
+            index = Mathf.Clamp(index, 0, Mathf.Max(0, totalCount - 1));
+            onSelectionChanged?.Invoke(index);
+            return index;
         }
 
         void Update()
