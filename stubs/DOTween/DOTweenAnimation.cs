@@ -1,16 +1,13 @@
 // Stand-in for DOTween Pro's DOTweenAnimation component (DG.Tweening): an inspector-set tween; here it
-// animates nothing and only keeps whether it is playing.
+// animates nothing.
 using UnityEngine;
 
 namespace DG.Tweening
 {
     public class DOTweenAnimation : MonoBehaviour
     {
-        public bool IsPlaying { get; private set; }
-
         public void DOPlay()
         {
-            IsPlaying = true;
         }
 
         public void DORewind()
@@ -19,7 +16,6 @@ namespace DG.Tweening
 
         public void DOPause()
         {
-            IsPlaying = false;
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for DOTween's update loop (DG.Tweening.Core.TweenManager): advances the live tweens once a
-// frame on UnityEngine.StandIn.Engine.Tick by Time.deltaTime and drops them all on Engine.Reset.
+// frame on UnityEngine.StandIn.Engine.Tick by Time.deltaTime.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +14,6 @@ namespace DG.Tweening
         static TweenManager()
         {
             Engine.Tick += Update;
-            Engine.ResetHappened += () => tweens.Clear();
         }
 
         internal static void Add(Tween t)

@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Animator (states made of clips, Play, SetTrigger, speed, the current
-// state's normalizedTime), the legacy UnityEngine.Animation (Play, PlayQueued, Stop, Rewind,
-// isPlaying, playAutomatically), AnimationClip (a length, looping or not, and animation events
+// Stand-in for UnityEngine.Animator (states made of clips, Play, SetTrigger with no transitions,
+// speed, the current state's normalizedTime), the legacy UnityEngine.Animation (Play, PlayQueued,
+// Stop, Rewind, isPlaying, playAutomatically), AnimationClip (a length, looping or not, and events
 // that call gameObject.SendMessage when play time passes them), AnimatorStateInfo,
 // StateMachineBehaviour; and the stand-in-only clip setup UnityEngine.StandIn.Clips.
 using System;
@@ -14,8 +14,6 @@ namespace UnityEngine
         internal float m_Length;
         internal bool m_Loop;
         internal readonly List<(float time, string function)> events = new List<(float time, string function)>();
-
-        public float length => m_Length;
 
         // Sends the events whose time lies in (from, to] ([from, to] when inclusive; both ends
         // shifted by a rounding margin), every cycle of a looping clip; stops when current()
@@ -63,7 +61,6 @@ namespace UnityEngine
         static readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
         [SerializeField] internal List<AnimationClip> m_States = new List<AnimationClip>();
         [SerializeField] float m_Speed = 1;
-        internal readonly List<string> triggers = new List<string>();
         AnimationClip state;
         double time;
         bool inclusive;
@@ -111,7 +108,9 @@ namespace UnityEngine
             Play(hashNames.TryGetValue(stateNameHash, out string n) ? n : stateNameHash.ToString(), layer, normalizedTime);
         }
 
-        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetTrigger(string name)
+        {
+        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -289,8 +288,5 @@ namespace UnityEngine.StandIn
             animator.m_States.RemoveAll(c => c.name == clip.name);
             animator.m_States.Add(clip);
         }
-
-        // The trigger names given to SetTrigger so far, oldest first.
-        public static IReadOnlyList<string> Triggers(this Animator animator) => animator.triggers;
     }
 }

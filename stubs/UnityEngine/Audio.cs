@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.AudioSource: no sound; it keeps its settings, whether it plays, and
-// the last clip played (stand-in-only lastPlayed) so a run can tell what was heard.
+// Stand-in for UnityEngine.AudioSource: no sound; it keeps its settings and the last clip played
+// (stand-in-only lastPlayed) so a run can tell what was heard.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -7,8 +7,6 @@ namespace UnityEngine
         [SerializeField] AudioClip m_Clip;
         [SerializeField] float m_Volume = 1;
         [SerializeField] bool m_Loop;
-        [SerializeField] bool m_Mute;
-        bool playing;
 
         public AudioClip clip
         {
@@ -28,24 +26,14 @@ namespace UnityEngine
             set => m_Loop = value;
         }
 
-        public bool mute
-        {
-            get => m_Mute;
-            set => m_Mute = value;
-        }
-
-        public bool isPlaying => playing;
-
         // Stand-in only: the clip given to the last Play or PlayOneShot.
         public AudioClip lastPlayed { get; private set; }
 
-        public void Play()
-        {
-            playing = m_Clip != null;
-            lastPlayed = m_Clip;
-        }
+        public void Play() => lastPlayed = m_Clip;
 
-        public void Stop() => playing = false;
+        public void Stop()
+        {
+        }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) => lastPlayed = clip;
     }

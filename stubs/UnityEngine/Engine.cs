@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop (namespace UnityEngine.StandIn, not Unity API): the
 // driving interface for the host, the tests and the other stand-ins (Step, Click, Key, Focus,
-// Quit, RegisterAsset, AssetScope, Tick, Reset, LiveObjects, Frame) and the life cycle
+// Quit, RegisterAsset, AssetScope, Tick, LiveObjects, Frame) and the life cycle
 // bookkeeping behind GameObject, Behaviour and Destroy.
 using System;
 using System.Collections;
@@ -26,9 +26,6 @@ namespace UnityEngine.StandIn
         // Raised once per frame after Update, coroutines and animations, before LateUpdate; an
         // exception in a handler is logged, as Unity logs a script's exceptions.
         public static event Action Tick;
-
-        // Raised at the end of Reset, for stand-ins that keep their own state (DOTween's tweens).
-        public static event Action ResetHappened;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Behaviour> behaviours = new List<Behaviour>();
@@ -161,36 +158,6 @@ namespace UnityEngine.StandIn
         {
             list.Add(go);
             foreach (Transform t in go.transform.children) AddTree(t.m_GameObject, list);
-        }
-
-        // A fresh start: everything destroyed (OnDisable/OnDestroy run), assets, caches, the
-        // PlayerPrefs cache (not the file), time, input, scenes and frame count cleared, Random
-        // reseeded. Subscriptions to Tick and SceneManager.sceneLoaded are kept.
-        public static void Reset()
-        {
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.m_Parent == null) DestroyNow(go);
-            objects.Clear();
-            behaviours.Clear();
-            coroutines.Clear();
-            pendingDestroy.Clear();
-            assets.Clear();
-            Resources.cache.Clear();
-            PlayerPrefs.data = null;
-            Time.time64 = 0;
-            Time.deltaTime = 0;
-            Frame = 0;
-            Input.mousePosition = Vector3.zero;
-            Input.mouseDown = false;
-            Input.keysDown.Clear();
-            pendingClick = null;
-            pendingKeys.Clear();
-            SceneManager.ResetState();
-            assetScopeDepth = 0;
-            suspend = 0;
-            Random.InitState(Environment.TickCount);
-            EventSystem.current = null;
-            ResetHappened?.Invoke();
         }
 
         internal static bool IsLive(GameObject go)

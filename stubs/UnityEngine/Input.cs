@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Escape = 27,
         Space = 32
     }
 
@@ -34,7 +33,6 @@ namespace UnityEngine
         internal static double time64;
 
         public static float deltaTime { get; internal set; }
-        public static float time => (float)time64;
     }
 
     public static class Application

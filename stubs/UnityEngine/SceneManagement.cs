@@ -63,12 +63,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        internal static void ResetState()
-        {
-            active = default;
-            pending.Clear();
-        }
-
         static void Activate(string sceneName)
         {
             foreach (GameObject go in Engine.objects.ToArray())

@@ -36,7 +36,6 @@ namespace UnityEngine
     {
         [SerializeField] float m_Alpha = 1;
         [SerializeField] bool m_Interactable = true;
-        [SerializeField] bool m_BlocksRaycasts = true;
 
         public float alpha
         {
@@ -48,12 +47,6 @@ namespace UnityEngine
         {
             get => m_Interactable;
             set => m_Interactable = value;
-        }
-
-        public bool blocksRaycasts
-        {
-            get => m_BlocksRaycasts;
-            set => m_BlocksRaycasts = value;
         }
     }
 }
