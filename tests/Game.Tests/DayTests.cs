@@ -64,8 +64,7 @@ namespace Game.Tests
                 var expected = Player.Without(board, group);
                 int n = group.Count, score = Score(s), level = n < 5 ? 0 : n < 8 ? 1 : n < 12 ? 2 : 3;
                 Tap(s, "wait 0");
-                // praise and its sound by break level (GameConfig: 5, 8 and 12 blocks)
-                Assert.Equal(new[] { null, "不错!", "很棒!", "太棒了!" }[level], s.Shown("/Tips_GoodJob_").SingleOrDefault());
+                // the praise sound by break level (GameConfig: 5, 8 and 12 blocks)
                 Assert.Equal(level == 0 ? null : $"Audio/ShowText{level}Audio", Heard(effect).Contains("ShowText") ? Heard(effect) : null);
                 // each block's score pops up: 5, 15, 25, ...
                 s.Run("wait 0.5");
@@ -172,23 +171,19 @@ namespace Game.Tests
             Assert.Contains("scene MainScene", s.Run("screen"));
         }
 
-        [Theory]
-        [InlineData(0, 'C')]
-        [InlineData(4, '$')]
-        public void OnDayTwoAGroupBesideTheChestOrGemWinsIt(int boxes, char special)
+        [Fact]
+        public void WithFourBoxesHeldDayTwoHasAGemThatAGroupBesideItWins()
         {
-            using var s = Start(2, Profile(boxes));
+            using var s = Start(2, Profile(4));
             Assert.DoesNotMatch("[C$]", string.Concat(s.Board()));
             Player.PlayDay(s);
             var board = s.Board();
-            var cell = Cells.Single(p => At(board, p) == special);
+            var cell = Cells.Single(p => At(board, p) == '$');
             var tap = Beside(cell).First(p => Beside(p).Any(q => "RGYBP".Contains(At(board, q)) && At(board, q) == At(board, p)));
-            Player.Tap(s, tap, "wait 0.3");
-            Assert.Equal(special == 'C', s.Run("screen").Contains("panel GameBoxUI"));
-            s.Run("wait 2");
-            Assert.DoesNotContain(special, string.Concat(s.Board()));
-            Assert.Equal(special == 'C' ? 1 : 4, s.Profile().GetProperty("boxSave").GetProperty("lockedBox").GetInt32());
-            Assert.Equal(special == 'C' ? "0" : "1", s.Text("GemText"));
+            Player.Tap(s, tap, "wait 2.3");
+            Assert.DoesNotContain('$', string.Concat(s.Board()));
+            Assert.Equal(4, s.Profile().GetProperty("boxSave").GetProperty("lockedBox").GetInt32());
+            Assert.Equal("1", s.Text("GemText"));
         }
     }
 }

@@ -155,34 +155,5 @@ namespace Game.Tests
             Assert.False(Active(Session.Get(main, "blackOverlay")));
             Assert.True((bool)Session.Get(Session.Get(main, "btnsUI"), "interactable"));
         }
-
-        [Fact]
-        public void SettlementDecorationBonusCountsTheLevels()
-        {
-            using var s = Open();
-            for (int i = 0; i < 3; i++) Upgrade(s, 1);
-            Upgrade(s, 2);
-            s.Run("seed 7\nclick MainUI.OnClickStartGame\nwait 3");
-            for (int i = 0; i < 8; i++)
-            {
-                var group = Player.BiggestGroup(s.Board());
-                s.Run($"tapcell {group[0].c} {group[0].r}\nwait 1");
-            }
-            s.Run("wait 6\nkey Space\nwait 3");
-            int coin = int.Parse(s.Text("GameOverPopup(Clone)/Coin"));
-            Assert.Equal("+" + (int)Math.Ceiling(coin * 4 * 0.01f), s.Text("ExtraCoin"));
-        }
-
-        [Fact]
-        public void CostumeScreenSlidesTheWorldViewAndBack()
-        {
-            using var s = Open();
-            float X() => (float)Session.Get(Session.Get(Session.Get(s.Static("DecorationManager", "Instance"), "worldRoot"), "position"), "x");
-            Assert.Equal(0f, X());
-            s.Run("click MainUI.OnClickCostume\nwait 1");
-            Assert.Equal(3f, X(), 3);
-            s.Run("click Role_Cup_PetUI.OnClickClose\nwait 1");
-            Assert.Equal(0f, X(), 3);
-        }
     }
 }

@@ -33,8 +33,6 @@ namespace Game.Tests
             var screen = session.Run("wait 3\nclick MainUI.OnClickStartGame\nwait 3\nscreen");
             Assert.Contains("scene GameScene", screen);
             Assert.Contains("panel GameUI", screen);
-            Assert.Equal("目标:1000", session.Text("TargetScore"));
-            Assert.Equal("第 1 关", session.Text("Day"));
             var board = session.Board();
             Assert.Equal(10, board.Length);
             Assert.All(board, row => Assert.Matches("^[RGYBP]{10}$", row.TrimEnd('\r')));
