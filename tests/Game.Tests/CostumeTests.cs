@@ -174,6 +174,7 @@ namespace Game.Tests
             s.Run("click MainUI.OnClickCostume\nwait 1\npress Role_Cup_PetUI.btnPet\nwait 1");
             Assert.Equal("小鸟", s.Text("PetView/Name"));
             Assert.Equal("3,5", s.Prefs().GetProperty("petId").GetString());
+            Assert.Equal(new[] { 3, 5 }, s.Profile().GetProperty("unlockedPets").EnumerateArray().Select(p => p.GetProperty("Id").GetInt32()));
         }
     }
 }
