@@ -34,7 +34,8 @@ namespace Game.Tests
                 board = s.Board();
                 score = s.Text("CurrentScore");
                 // the pause popup catches a tap on the board; once it is closed the tap breaks the group
-                var tap = $"tapcell {Player.BiggestGroup(board)[0].c} {Player.BiggestGroup(board)[0].r}\nwait 2";
+                var cell = Player.BiggestGroup(board)[0];
+                var tap = $"tapcell {cell.c} {cell.r}\nwait 2";
                 Assert.Contains("popup PausePopup", s.Run("click GameUI.OnClickPause\nwait 1\nscreen"));
                 s.Run(tap);
                 Assert.Equal(board, s.Board());
