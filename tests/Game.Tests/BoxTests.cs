@@ -147,13 +147,12 @@ namespace Game.Tests
             var chest = Enumerable.Range(0, 100).Select(i => (c: i % 10, r: i / 10)).Single(p => Player.At(board, p.c, p.r) == 'C');
             var tap = Around(chest).First(n => "RGYBP".Contains(Player.At(board, n.c, n.r))
                 && Around(n).Any(m => Player.At(board, m.c, m.r) == Player.At(board, n.c, n.r)));
-            void CloseAdPopups() { while (Popup(s) == "AdForToolPopup") s.Run("click AdForToolPopup.OnClickClose\nwait 1"); }
-            CloseAdPopups();
+            Player.CloseToolOffers(s);
             s.Run($"tapcell {tap.c} {tap.r}\nwait 3");
             Assert.Equal(1, Boxes(s.Profile()));
 
             s.Run("key Space\nwait 1");
-            CloseAdPopups();
+            Player.CloseToolOffers(s);
             Assert.Equal("PopUpGameOver", Popup(s));
             s.Run("click PopUpGameOver.OnClickClose\nwait 4");
             while (Popup(s) == "UnlockNewSkin") s.Run("click UnlockNewSkin.OnClickClose\nwait 1");

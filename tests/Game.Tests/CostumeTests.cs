@@ -158,7 +158,7 @@ namespace Game.Tests
             do
             {
                 Player.PlayDay(s);
-                while (s.Popup() == "AdForToolPopup") s.Run("click AdForToolPopup.OnClickClose\nwait 1");
+                Player.CloseToolOffers(s);
             } while (s.Popup() == null);
             Assert.Equal("2495", s.Text("GameOverPopup(Clone)/BestScore"));
             s.Run("click PopUpGameOver.OnClickClose\nwait 3");

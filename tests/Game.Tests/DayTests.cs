@@ -127,7 +127,7 @@ namespace Game.Tests
             int made = 0;
             while (Player.BiggestGroup(s.Board()) != null) made += Cups(Tap(s));
             s.Run("wait 4");
-            while (s.Popup() == "AdForToolPopup") s.Run("click AdForToolPopup.OnClickClose\nwait 0.5");
+            Player.CloseToolOffers(s);
             return made;
         }
 

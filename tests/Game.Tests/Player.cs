@@ -53,11 +53,20 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Taps a cell, first closing the tool offer that shows every 30 s of play over the board.
+        /// Closes the tool offer, shown after a passed day and every 30 s of play over the board,
+        /// until none is left.
+        /// </summary>
+        public static void CloseToolOffers(Session session)
+        {
+            while (session.Popup() == "AdForToolPopup") session.Run("click AdForToolPopup.OnClickClose\nwait 0.5");
+        }
+
+        /// <summary>
+        /// Taps a cell, first closing the tool offers.
         /// </summary>
         public static void Tap(Session session, (int c, int r) cell, string wait)
         {
-            while (session.Popup() == "AdForToolPopup") session.Run("click AdForToolPopup.OnClickClose\nwait 0.5");
+            CloseToolOffers(session);
             session.Run($"tapcell {cell.c} {cell.r}\n{wait}");
         }
 
