@@ -219,8 +219,8 @@ public class CupView : IFancyScrollView
     }
 
     /// <summary>
-    /// Only coin and gem unlocks are paid here; the balance is checked before the cost is deducted
-    /// and the cup unlocked. Other types do nothing on click.
+    /// Coin and gem unlocks are paid here; the balance is checked before the cost is deducted and
+    /// the cup unlocked. A free cup unlocks at once; other types do nothing on click.
     /// </summary>
     void UnlockByType(CupConfig choose, int cupId) {
         int cost = choose.cost;
@@ -244,6 +244,10 @@ public class CupView : IFancyScrollView
                 else {
                     PopupTips.Show("钻石不足");
                 }
+                break;
+            case UnlockType.Free:
+                SaveData.playerData.UnlockCup(cupId);
+                onSelectChanged(curIndex);
                 break;
             default:
                 break;

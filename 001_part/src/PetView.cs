@@ -235,7 +235,8 @@ public class PetView : IFancyScrollView
     }
 
     /// <summary>
-    /// Only coin and gem unlocks are bought here; other unlock types do nothing on click.
+    /// Coin and gem unlocks are bought here and a free pet unlocks at once; other unlock types do
+    /// nothing on click.
     /// </summary>
     private void UnlockByType(PetConfig choose,int petId)
     {
@@ -270,7 +271,10 @@ public class PetView : IFancyScrollView
                 }
             
                 break;
-            
+            case UnlockType.Free:
+                SaveData.playerData.UnlockPet(petId);
+                onSelectChanged(curIndex);
+                break;
         }
     }
 

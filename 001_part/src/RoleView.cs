@@ -223,7 +223,8 @@ public class RoleView : IFancyScrollView
     }
 
     /// <summary>
-    /// Only coin and gem unlocks are handled here; other unlock types do nothing on click.
+    /// Coin and gem unlocks are bought here and a free role unlocks at once; other unlock types do
+    /// nothing on click.
     /// </summary>
     void UnlockByType(RoleConfig choose, int roleId)
     {
@@ -256,6 +257,10 @@ public class RoleView : IFancyScrollView
                 {
                     PopupTips.Show("钻石不足");
                 }
+                break;
+            case UnlockType.Free:
+                SaveData.playerData.UnlockRoleCostume(roleId);
+                onSelectChanged(curIndex);
                 break;
         }
     }
