@@ -543,7 +543,7 @@ public class PlayerData
         var save = GetDecoLevelById(worldId, decoId);
         // Level counts upgrades done, so max is reached when it equals the number of _Decos steps;
         // for 4 steps, level 4 is max.
-        return save >= ScriptableSingleton<WorldSets>.Instance.GetCurrentWorldConfig().GetDecoItemByDecoId(decoId)._Decos.Count;
+        return save >= ScriptableSingleton<WorldSets>.Instance.GetWorldConfigById(worldId).GetDecoItemByDecoId(decoId)._Decos.Count;
     }
 
     public int GetDecoLevelById(int worldId, int decoId)
