@@ -54,9 +54,10 @@ public partial class RemoteSettingHandler : MonoBehaviour
     void Start()
     {
         DontDestroyOnLoad(this.gameObject);
-        // Unsubscription is not done, so the handler stays on the static event after this object
+        // Unsubscription is not done, so the handlers stay on the static events after this object
         // is destroyed.
         RemoteSettings.Updated += new RemoteSettings.UpdatedEventHandler(HandleRemoteSettings);
+        ConfigManager.FetchCompleted += response => HandleRemoteSettings();
     }
 
     private void HandleRemoteSettings()

@@ -116,8 +116,14 @@ namespace Game.Tests
         {
             using var session = new Session(Session.TutorialPassed);
             File.WriteAllText(Path.Combine(session.Dir, "RemoteConfig.json"), "{\"ADGemCount\":7}");
-            session.Run("wait 4\nclick PlayerGemUI.OnClickAdGet\nwait 2");
+            session.Run("wait 4");
+            // the fetch that reads the setting tells the remote settings' listeners
+            var updated = session.Static("SaveData", "playerData").GetType().Assembly.GetType("RemoteSettingHandler").GetEvent("OnRemoteSettingsUpdated");
+            int updates = 0;
+            updated.AddEventHandler(null, Delegate.CreateDelegate(updated.EventHandlerType, (Action)(() => updates++), "Invoke"));
+            session.Run("click PlayerGemUI.OnClickAdGet\nwait 2");
             Assert.Equal("观看一段广告并获取7钻石", session.Text("AdAmount"));
+            Assert.NotEqual(0, updates);
             session.Run("click GetAssetPopup.OnClickAdGetAsset\nwait 2");
             Assert.Equal("7", session.Text("GemText"));
         }
