@@ -171,11 +171,11 @@ public class DecoUI : Panel
     }
 
     /// <summary>
-    /// onUpgradeEnd is accepted but never called here.
+    /// onUpgradeEnd runs once the decoration panel has closed.
     /// </summary>
     internal static void CloseForUpgrade(Action onUpgradeEnd)
     {
         UIController.Instance.DisableScene(Panel_ID.UI_Main);
-        UIController.Instance.DisableScene(Panel_ID.UI_Deco, () => { });
+        UIController.Instance.DisableScene(Panel_ID.UI_Deco, onUpgradeEnd);
     }
 }
