@@ -54,8 +54,9 @@ public class AdForToolPopup : PopupWindowContainer
         AudioPlayer.instance.Play(ScriptableSingleton<AudioSources>.Instance.clickBtn);
         if ( Mediation.IsRewardVideoVisible( Mediation.ad_gameProp ))
         {
-            // The grant does not check the finish flag, unlike the other ad rewards.
+            // Only a finished ad grants the tool.
             Mediation.ShowRewardVideo(Mediation.ad_gameProp, (finish) => {
+                if (!finish) return;
                 SaveData.playerData.AddPropTimes(propType, 1);
                 GameEventCenter.Broadcast(Event_Type.PropsAmountChange);
                 Hide();

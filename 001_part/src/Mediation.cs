@@ -360,17 +360,17 @@ public class Mediation : SingletonMono<Mediation>
     private void interstitialADClick(string slotID)
     {
         GetMethodInfo();
-        InvokeDelegate(onInterstitialClicked);
+        InvokeDelegate(ref onInterstitialClicked);
     }
     private void interstitialLoadFailed(string slotID, string reason)
     {
         GetMethodInfo();
-        InvokeDelegate(onInterstitialLoadFailed);
+        InvokeDelegate(ref onInterstitialLoadFailed);
     }
     private void interstitialADPresent(string slotID)
     {
         GetMethodInfo();
-        InvokeDelegate(onInterstitialPresented);
+        InvokeDelegate(ref onInterstitialPresented);
     }
     /// <summary>
     /// Reports false to completion handlers and then removes them all, so each show notifies at
@@ -406,9 +406,8 @@ public class Mediation : SingletonMono<Mediation>
         if (onSplashAdClicked!= null)
         {
             onSplashAdClicked();
-            // RemoveAll on the same delegate returns null but the result is discarded, so the
-            // field keeps its handlers.
-            System.Delegate.RemoveAll(onSplashAdClicked, onSplashAdClicked);
+            // RemoveAll on the same delegate returns null, so the field's handlers are cleared.
+            onSplashAdClicked = (Action)System.Delegate.RemoveAll(onSplashAdClicked, onSplashAdClicked);
         }
     }
 
@@ -465,8 +464,7 @@ public class Mediation : SingletonMono<Mediation>
     }
 
     /// <summary>
-    /// Skip reports false but keeps the handlers, so a later completion or failure will call them
-    /// again.
+    /// Skip reports false; handlers are then cleared.
     /// </summary>
     private  void rewardVideoADPresentSkip()
     {
@@ -475,6 +473,7 @@ public class Mediation : SingletonMono<Mediation>
         {
             onCompleteEvent(false);
         }
+        clear_event(ref onCompleteEvent);
     }
 
     private void rewardVideoADPresentSuccess()
@@ -524,10 +523,9 @@ public class Mediation : SingletonMono<Mediation>
     }
 
     /// <summary>
-    /// action is a by-value copy, so removing from it does not change the caller's field; the
-    /// handlers stay subscribed.
+    /// Invokes the referenced field's handlers, then unsubscribes them from it.
     /// </summary>
-    static private void InvokeDelegate(Action action)
+    static private void InvokeDelegate(ref Action action)
     {
         if (action != null)
         {

@@ -53,7 +53,8 @@ public class PopUpContinueGame : PopupWindowContainer
         {
             Mediation.ShowRewardVideo(Mediation.ad_revive, (finish) =>
             {
-                // The revive does not check the finish flag.
+                // Only a finished ad revives.
+                if (!finish) return;
                 isOver = true;
                 Popup.Hide();
                 GameLogic.Instance.ContinueGame();
