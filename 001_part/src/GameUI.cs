@@ -249,8 +249,8 @@ public class GameUI : Panel
             {
                 UIController.Instance.EnableScene(Panel_ID.UI_ChangeColor);
 
-                // The listener is added on every successful use and is never removed in this
-                // class.
+                // The listener is added on every use; PopstarLogic removes it when the tool is
+                // cancelled or its brush ends.
                 GameEventCenter.AddListener(Event_Type.SwitchProps, () =>
                 {
                     UIController.Instance.DisableScene(Panel_ID.UI_ChangeColor);

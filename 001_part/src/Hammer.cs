@@ -25,7 +25,8 @@ public class Hammer : MonoBehaviour
     {
         transform.GetChild(0).gameObject.SetActive(true);
         // Registers for SwitchProps each time, so CancelTool can hide it. CancelTool removes all
-        // listeners after firing, which keeps the registrations from piling up.
+        // listeners after firing, and so does the end of a strike, which keeps the registrations
+        // from piling up.
         GameEventCenter.AddListener(Event_Type.SwitchProps, hideHammer);
         anim.Play("HammerIdle");
     }

@@ -841,6 +841,7 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
             Layout.Remove(toolSelectedPos);
             isInTool = false;
             isUsingTool = false;
+            GameEventCenter.RemoveListener(Event_Type.SwitchProps);
         });
         
         // The tool is charged when it is started, not when the animation ends.
@@ -905,6 +906,7 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
             Layout[toolSelectedPos].SetColor(_blockColor);
             isInTool = false;
             isUsingTool = false;
+            GameEventCenter.RemoveListener(Event_Type.SwitchProps);
         });
         
         SaveData.playerData.UseProp(1); 
@@ -927,12 +929,12 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
     #region Helper
 
     /// <summary>
-    /// Bounds checks x against RowCount and y against RolumnCount, although elsewhere x is the
-    /// column.
+    /// Bounds checks x, the column, against RolumnCount and y against RowCount, as the board is
+    /// laid out.
     /// </summary>
     bool IsInLayout(Vector2Int _pos)
     {
-        return _pos.x >= 0 && _pos.x < RowCount && _pos.y >= 0 && _pos.y < RolumnCount;
+        return _pos.x >= 0 && _pos.x < RolumnCount && _pos.y >= 0 && _pos.y < RowCount;
     }
 
     /// <summary>

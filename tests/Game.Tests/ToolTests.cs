@@ -159,7 +159,6 @@ namespace Game.Tests
         public void ToolsWaitInBonusTimeAndWorkOnTheNextDayAndGame()
         {
             using var s = Game();
-            // the used hammer leaves its SwitchProps listener behind
             s.Run("click GameUI.OnClickHammer\nwait 0.5\ntapcell 0 0\ntapcell 0 0\nwait 1");
             for (var g = Player.BiggestGroup(s.Board()); g != null; g = Player.BiggestGroup(s.Board()))
                 s.Run($"tapcell {g[0].c} {g[0].r}\nwait 0.5");
