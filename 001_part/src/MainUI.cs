@@ -236,7 +236,7 @@ public class MainUI : Panel
             if (config == null)
             {
                 result = true;
-                continue;
+                break;
             }
 
             if (config.unlockType != UnlockType.coin)

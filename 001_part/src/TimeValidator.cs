@@ -147,8 +147,7 @@ public class TimeValidator : MonoBehaviour
             {
                 DateTime serviceTime = System.DateTime.Now;
                 // Unix epoch in local time. Adding the millisecond timestamp and converting to UTC
-                // gives the server time. A parse error is only logged, and serviceTime then keeps
-                // the device's current time.
+                // gives the server time. A body that does not parse counts as a failed server.
                 var utc = TimeZone.CurrentTimeZone.ToLocalTime
                                   (new DateTime(1970, 1, 1));
                 try
@@ -159,6 +158,7 @@ public class TimeValidator : MonoBehaviour
                 catch (Exception e)
                 {
                     Debug.LogError(e);
+                    continue;
                 }
 
                 serviceTime = serviceTime.ToUniversalTime();
