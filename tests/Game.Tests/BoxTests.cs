@@ -20,8 +20,6 @@ namespace Game.Tests
 
         static bool Shows(Session s, string pathEnd) => s.Objects().Any(o => o.EndsWith(pathEnd));
 
-        static string Popup(Session s) => s.Run("screen").Split('\n').FirstOrDefault(l => l.StartsWith("popup "))?.Substring(6).TrimEnd('\r');
-
         // The reward entries of BoxRwdPopup as "name +amount", in order.
         static string[] Entries(Session s)
         {
@@ -48,7 +46,7 @@ namespace Game.Tests
             Assert.False(Shows(s, "BoxBtn/RedPoint"));
 
             s.Run("click MainUI.OnClickBox\nwait 1");
-            Assert.Equal("BoxesPopup", Popup(s));
+            Assert.Equal("BoxesPopup", s.Popup());
             Left(7200, s, "Count/CountTime");
             Assert.Equal("加速打开", s.Text("BoxPopup(Clone)/BtnText"));
             Assert.True(Shows(s, "BoxPopup(Clone)/AdIcon"));
@@ -93,7 +91,7 @@ namespace Game.Tests
             Assert.Equal("打开", s.Text("BoxPopup(Clone)/BtnText"));
 
             s.Run("click BoxesPopup.OnClickOpen\nwait 0.5");
-            Assert.Equal("BoxRwdPopup", Popup(s));
+            Assert.Equal("BoxRwdPopup", s.Popup());
             Assert.False(Shows(s, "BoxRwdPopup(Clone)/CloseBtn"));
             // the opening animation's end lists coin, gem and prop; the costumes wait as popups
             s.Run("wait 1.5");
@@ -117,11 +115,11 @@ namespace Game.Tests
             {
                 s.Run($"click {closing}.OnClickClose\nwait 1");
                 closing = "UnlockNewSkin";
-                Assert.Equal("UnlockNewSkin", Popup(s));
+                Assert.Equal("UnlockNewSkin", s.Popup());
                 Assert.Equal(skin, s.Text("NewSkinPopup(Clone)/Name"));
             }
             s.Run("click UnlockNewSkin.OnClickClose\nwait 1");
-            Assert.Null(Popup(s));
+            Assert.Null(s.Popup());
         }
 
         [Fact]
@@ -131,7 +129,7 @@ namespace Game.Tests
             s.Run("wait 4\nclick MainUI.OnClickBox\nwait 1\nclick BoxesPopup.OnClickOpen\nwait 2");
             Assert.Equal(3, Entries(s).Length);
             s.Run("click BoxRwdPopup.OnClickClose\nwait 1");
-            Assert.Null(Popup(s));
+            Assert.Null(s.Popup());
             Assert.Equal(0, Boxes(s.Profile()));
             Assert.DoesNotContain(s.Texts().Keys, k => k.EndsWith("BoxTimer"));
         }
@@ -153,9 +151,9 @@ namespace Game.Tests
 
             s.Run("key Space\nwait 1");
             Player.CloseToolOffers(s);
-            Assert.Equal("PopUpGameOver", Popup(s));
+            Assert.Equal("PopUpGameOver", s.Popup());
             s.Run("click PopUpGameOver.OnClickClose\nwait 4");
-            while (Popup(s) == "UnlockNewSkin") s.Run("click UnlockNewSkin.OnClickClose\nwait 1");
+            while (s.Popup() == "UnlockNewSkin") s.Run("click UnlockNewSkin.OnClickClose\nwait 1");
             int coins = int.Parse(s.Text("CoinText"));
             Left(7200, s, "BoxBtn/BoxTimer");
 

@@ -151,8 +151,8 @@ namespace Game.Tests
 
         static void CloseAll(Session s)
         {
-            for (string p; (p = s.Run("screen").Split('\n').FirstOrDefault(l => l.StartsWith("popup "))) != null;)
-                s.Run($"click {p.Substring(6)}.OnClickClose\nwait 4");
+            for (string p; (p = s.Popup()) != null;)
+                s.Run($"click {p}.OnClickClose\nwait 4");
         }
 
         [Fact]
