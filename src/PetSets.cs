@@ -17,13 +17,13 @@ public class PetSets : ScriptableSingleton<PetSets>
     public PetConfig GetRandomLockedPetByType(UnlockType _unlockType)
     {
         // Pets that unlock by the given way and are still locked in the save data.
-        var lockedCupIds = petSets.Where(item => item.unlockWay.unlockType == _unlockType && SaveData.playerData.GetPetSaveById(item.Id).state == RewardStates.locked);
-        if (lockedCupIds != null)
+        var lockedPets = petSets.Where(item => item.unlockWay.unlockType == _unlockType && SaveData.playerData.GetPetSaveById(item.Id).state == RewardStates.locked);
+        if (lockedPets != null)
         {
-            if (lockedCupIds.Count() > 0)
+            if (lockedPets.Count() > 0)
             {
                 // Picks one at random; the branches below return null when nothing matches.
-                var result = Helper.RandomFromList(lockedCupIds.ToList(), 1, new System.Random());
+                var result = Helper.RandomFromList(lockedPets.ToList(), 1, new System.Random());
                 return result[0];
             }
             else
