@@ -57,7 +57,7 @@ public class ObjectPool : MonoBehaviour
             }
             else
             {
-                obj = (GameObject)Instantiate(prefabObject, p, r);
+                obj = Instantiate(prefabObject, p, r);
             }
             obj.transform.parent = transform;
             obj.SetActive(false);
