@@ -143,8 +143,8 @@ public class ObjectPool : MonoBehaviour
             Destroy(activatedObjects[i].gameObject);
         }
 
-        var count1 = GameObjectQueue.Count;
-        for (var i = 0; i < count1; i++)
+        var queuedCount = GameObjectQueue.Count;
+        for (var i = 0; i < queuedCount; i++)
         {
             Destroy(GameObjectQueue.Dequeue());
         }
