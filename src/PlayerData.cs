@@ -540,10 +540,10 @@ public class PlayerData
     /// <returns></returns>
     public bool IfDecoMaxLevel(int worldId, int decoId)
     {
-        var save = GetDecoLevelById(worldId, decoId);
+        var level = GetDecoLevelById(worldId, decoId);
         // Level counts upgrades done, so max is reached when it equals the number of _Decos steps;
         // for 4 steps, level 4 is max.
-        return save >= ScriptableSingleton<WorldSets>.Instance.GetWorldConfigById(worldId).GetDecoItemByDecoId(decoId)._Decos.Count;
+        return level >= ScriptableSingleton<WorldSets>.Instance.GetWorldConfigById(worldId).GetDecoItemByDecoId(decoId)._Decos.Count;
     }
 
     public int GetDecoLevelById(int worldId, int decoId)
