@@ -443,18 +443,18 @@ public class PlayerData
         var rwdList = new List<IRewardConfig>();
         // Holds the progress counter matching _unlockType; types other than the three listed leave
         // it at 0.
-        int saveData = 0;
+        int _Amount = 0;
 
         if (_unlockType == UnlockType.score)
         {
-            saveData = BestScore;
+            _Amount = BestScore;
         }
         else if (_unlockType == UnlockType.signInTimes)
         {
-            saveData = SignInGameTimes;
+            _Amount = SignInGameTimes;
         }else if(_unlockType == UnlockType.gameTimes)
         {
-            saveData= GameTimes;
+            _Amount= GameTimes;
         }
 
         var roleConfig = ScriptableSingleton<RoleSets>.Instance.data;
@@ -462,7 +462,7 @@ public class PlayerData
         {
             var rC = roleConfig[i];
             var rS = GetRoleData(rC.Id);
-            if (rC.unlockWay.unlockType == _unlockType && rS.state == RewardStates.locked  && rC.cost <= saveData)
+            if (rC.unlockWay.unlockType == _unlockType && rS.state == RewardStates.locked  && rC.cost <= _Amount)
             {
                 getNewRwd = true;
                 var rwd = ScriptableSingleton<RoleSets>.Instance.GetRoleConfig(rC.Id);
