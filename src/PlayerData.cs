@@ -766,8 +766,7 @@ public class PlayerData
     #region   ------宠物数据------
     public PetSave GetPetSaveById(int petId)
     {
-        PetSave petSave = GetSaveDataById(petId ,ref unlockedPets);
-        return petSave;
+        return GetSaveDataById(petId ,ref unlockedPets);
     }
     
     public bool UnlockPet(int id)
