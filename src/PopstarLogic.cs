@@ -507,30 +507,30 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
         // already selected. It breaks that block and reports its cell through _chestP.
         bool isSpecialBlock = false;
         //上
-        Vector2Int chestPos = _p + Vector2Int.up;
-        Vector2Int rightChestPos = _p + Vector2Int.down;
+        Vector2Int upChestPos = _p + Vector2Int.up;
+        Vector2Int downChestPos = _p + Vector2Int.down;
         Vector2Int leftChestPos = _p + Vector2Int.left;
-        Vector2Int headChestPos = _p + Vector2Int.right;
+        Vector2Int rightChestPos = _p + Vector2Int.right;
         
         BlockType _type = BlockType.Default;
 
-        if (Layout.ContainsKey(chestPos) && Layout[chestPos].Type!=BlockType.Default && 
-            !Layout[chestPos].IsSelected())
+        if (Layout.ContainsKey(upChestPos) && Layout[upChestPos].Type!=BlockType.Default && 
+            !Layout[upChestPos].IsSelected())
         {
-            _type = Layout[chestPos].Type;
-            Layout[chestPos].Select();
-            Layout[chestPos].Break();
-            _chestP = chestPos;
+            _type = Layout[upChestPos].Type;
+            Layout[upChestPos].Select();
+            Layout[upChestPos].Break();
+            _chestP = upChestPos;
             isSpecialBlock = true;
         }
         //下
-        else if (Layout.ContainsKey(rightChestPos) && Layout[rightChestPos].Type != BlockType.Default && 
-                 !Layout[rightChestPos].IsSelected())
+        else if (Layout.ContainsKey(downChestPos) && Layout[downChestPos].Type != BlockType.Default && 
+                 !Layout[downChestPos].IsSelected())
         {
-            _type = Layout[rightChestPos].Type;
-            Layout[rightChestPos].Select();
-            Layout[rightChestPos].Break();
-            _chestP = rightChestPos;
+            _type = Layout[downChestPos].Type;
+            Layout[downChestPos].Select();
+            Layout[downChestPos].Break();
+            _chestP = downChestPos;
             isSpecialBlock = true;
         }
         //左
@@ -544,13 +544,13 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
             isSpecialBlock = true;
         }
         //右
-        else if (Layout.ContainsKey(headChestPos) && Layout[headChestPos].Type != BlockType.Default && 
-                 !Layout[headChestPos].IsSelected())
+        else if (Layout.ContainsKey(rightChestPos) && Layout[rightChestPos].Type != BlockType.Default && 
+                 !Layout[rightChestPos].IsSelected())
         {
-            _type = Layout[headChestPos].Type;
-            Layout[headChestPos].Select();
-            Layout[headChestPos].Break();
-            _chestP = headChestPos;
+            _type = Layout[rightChestPos].Type;
+            Layout[rightChestPos].Select();
+            Layout[rightChestPos].Break();
+            _chestP = rightChestPos;
             isSpecialBlock = true;
         }
         
