@@ -485,12 +485,12 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
     /// Walks the break sounds up and down the array so long chains ping-pong. For example, with 4
     /// clips, steps 0–3 play clips 3,2,1,0 and steps 4–7 play clips 0,1,2,3.
     /// </summary>
-    void PlayBreakAudio(int _level)
+    void PlayBreakAudio(int _step)
     {
         int length = ScriptableSingleton<AudioSources>.Instance.blockBreaks.Length;
-        int index = _level%length;
-        int flag = _level/length;
-        if (flag % 2 != 0)
+        int index = _step%length;
+        int sweep = _step/length;
+        if (sweep % 2 != 0)
         {
             AudioPlayer.instance.Play(ScriptableSingleton<AudioSources>.Instance.blockBreaks
                 [index]);
