@@ -248,7 +248,7 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
     /// </summary>
     bool IfHitColor()
     {
-        bool isEqual = false;
+        bool hitColor = false;
         var m_PointerEventData = new PointerEventData(EventSystem.current);
         m_PointerEventData.position = Input.mousePosition;
 
@@ -259,11 +259,11 @@ public class PopstarLogic : SingletonMono<PopstarLogic>
         {
             if (results[i].gameObject.CompareTag("color"))
             {
-                isEqual = true;
+                hitColor = true;
                 break;
             }
         }
-        return isEqual;
+        return hitColor;
     }
 
     void UpdateBlocks(float _deltaTime)
