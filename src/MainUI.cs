@@ -100,7 +100,7 @@ public class MainUI : Panel
     public void OnClickStore()
     {
         AudioPlayer.instance.Play(AudioSources.Instance.clickBtn);
-        var st = (StorePopUp) Popup.ShowEnQueue<StorePopUp>(PopupIDs.Store);
+        var st = Popup.ShowEnQueue<StorePopUp>(PopupIDs.Store);
         st.Init(1);
     }
 
