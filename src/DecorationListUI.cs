@@ -21,9 +21,9 @@ public class DecorationListUI : MonoBehaviour
     [SerializeField] private GameObject upgradeGroup;
     [SerializeField] private GameObject check;
 
-    private DecoItem uilists;
+    private DecoItem decoItem;
     private Queue<DecorItemUI> DecoItems;
-    public int ID => uilists.Id;
+    public int ID => decoItem.Id;
     private DecoUI ctr;
 
     private void Awake()
@@ -35,7 +35,7 @@ public class DecorationListUI : MonoBehaviour
     /// </summary>
     private void clean()
     {
-        uilists = null;
+        decoItem = null;
 
         if (DecoItems != null)
         {
@@ -45,9 +45,9 @@ public class DecorationListUI : MonoBehaviour
             }
         }
     }
-    public void Init(DecoUI _ctr, DecoItem _items)
+    public void Init(DecoUI _ctr, DecoItem _item)
     {
-        uilists = _items;
+        decoItem = _item;
         ctr = _ctr;
     }
 
@@ -61,11 +61,11 @@ public class DecorationListUI : MonoBehaviour
     /// </summary>
     private System.Collections.IEnumerator Start()
     {
-        yield return new WaitUntil(() => uilists != null);
-        refreshUpgradeInfo(DecorationManager.Instance.CurrentWorldIndex,uilists.Id);
-        for (int j = 0; j < uilists._Decos.Count; j++)
+        yield return new WaitUntil(() => decoItem != null);
+        refreshUpgradeInfo(DecorationManager.Instance.CurrentWorldIndex,decoItem.Id);
+        for (int j = 0; j < decoItem._Decos.Count; j++)
         {
-            var decoUIConfig = uilists._Decos[j];
+            var decoUIConfig = decoItem._Decos[j];
             var decorItemUi = Instantiate(_decoPrefab, _decoListParent);
             decorItemUi.gameObject.SetActive(true);
             DecoItems.Enqueue(decorItemUi);
@@ -76,14 +76,14 @@ public class DecorationListUI : MonoBehaviour
     //升级
     public void OnClickUpgrade()
     {
-        ctr.OnClickUpgrade(uilists.Id);
+        ctr.OnClickUpgrade(decoItem.Id);
     }
     /// <summary>
     /// UpgradeDeco is broadcast for every decoration; rows ignore ids other than their own.
     /// </summary>
     private void refreshUpgradeInfo(int worldId,int decoId)
     {
-        if (decoId != uilists.Id)
+        if (decoId != decoItem.Id)
         {
             return;
         }
@@ -98,26 +98,26 @@ public class DecorationListUI : MonoBehaviour
 
         // A null config for the next level means there is no further level, so the upgrade button
         // is hidden.
-        var configList = ScriptableSingleton<WorldSets>.Instance.GetCurrentWorldDecoConfig(decoId, nextUpgradeLevel);
+        var config = ScriptableSingleton<WorldSets>.Instance.GetCurrentWorldDecoConfig(decoId, nextUpgradeLevel);
 
-        if (configList == null)
+        if (config == null)
         {
             upgradeBtn.SetActive(false);
             return;
         }
 
 
-        switch (configList.unlockType)
+        switch (config.unlockType)
         {
             case UnlockType.coin:
                 {
-                    upgradeInfo.text = $"{configList.Cost}";
+                    upgradeInfo.text = $"{config.Cost}";
                     upgradeIcon.sprite = coin;
                     break;
                 }
             case UnlockType.gem:
                 {
-                    upgradeInfo.text = $"{configList.Cost}";
+                    upgradeInfo.text = $"{config.Cost}";
                     upgradeIcon.sprite = gem;
                     break;
                 }
