@@ -46,21 +46,21 @@ public class BoxRwdPopup : PopupWindowContainer
             var rwd = rwds[i];
             if (rwd.rwdType == BoxRwdType.cup)
             {
-                var shopPopup = Popup.ShowEnQueue<UnlockNewSkin>(PopupIDs.NewSkin);
-                var cc = ScriptableSingleton<CupSets>.Instance.GetCupConfig(rwds[i].Id);
-                shopPopup.Init(cc, false);
+                var newSkinPopup = Popup.ShowEnQueue<UnlockNewSkin>(PopupIDs.NewSkin);
+                var config = ScriptableSingleton<CupSets>.Instance.GetCupConfig(rwds[i].Id);
+                newSkinPopup.Init(config, false);
             }
             else if (rwd.rwdType == BoxRwdType.pet)
             {
-                var shopPopup = Popup.ShowEnQueue<UnlockNewSkin>(PopupIDs.NewSkin);
-                var cc = ScriptableSingleton<PetSets>.Instance.GetPetConfig(rwds[i].Id);
-                shopPopup.Init(cc, false);
+                var newSkinPopup = Popup.ShowEnQueue<UnlockNewSkin>(PopupIDs.NewSkin);
+                var config = ScriptableSingleton<PetSets>.Instance.GetPetConfig(rwds[i].Id);
+                newSkinPopup.Init(config, false);
             }
             else if (rwd.rwdType == BoxRwdType.Role)
             {
-                var shopPopup = Popup.ShowEnQueue<UnlockNewSkin>(PopupIDs.NewSkin);
-                var cc = ScriptableSingleton<RoleSets>.Instance.GetRoleConfig(rwds[i].Id);
-                shopPopup.Init(cc, false);
+                var newSkinPopup = Popup.ShowEnQueue<UnlockNewSkin>(PopupIDs.NewSkin);
+                var config = ScriptableSingleton<RoleSets>.Instance.GetRoleConfig(rwds[i].Id);
+                newSkinPopup.Init(config, false);
             }
             else
             {
