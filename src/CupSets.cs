@@ -16,13 +16,13 @@ public class CupSets : ScriptableSingleton<CupSets>
     public CupConfig GetRandomLockedCupByType(UnlockType _unlockType)
     {
         // Cups that unlock by the given way and are still locked in the save data.
-        var lockedCupIds = cupSets.Where(item => item.unlockWay.unlockType == _unlockType && SaveData.playerData.GetCupSaveById(item.Id).state == RewardStates.locked);
-        if (lockedCupIds!=null )
+        var lockedCups = cupSets.Where(item => item.unlockWay.unlockType == _unlockType && SaveData.playerData.GetCupSaveById(item.Id).state == RewardStates.locked);
+        if (lockedCups!=null )
         {
-            if (lockedCupIds.Count() >0)
+            if (lockedCups.Count() >0)
             {
                 // Picks one at random; the branches below return null when nothing matches.
-                var result = Helper.RandomFromList(lockedCupIds.ToList(), 1, new System.Random());
+                var result = Helper.RandomFromList(lockedCups.ToList(), 1, new System.Random());
                 return result[0];
             }
             else
