@@ -16,7 +16,7 @@ public class ScriptableSingleton<T> : ScriptableObject where T : UnityEngine.Obj
                 _instance = Resources.Load<T>(typeof(T).Name);
 
                 System.Reflection.BindingFlags flag = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-                ((System.Reflection.MethodInfo)_instance.GetType().GetMethod("Init", flag).MakeGenericMethod(typeof(ScriptableSingleton<T>))).Invoke(_instance, null);
+                _instance.GetType().GetMethod("Init", flag).MakeGenericMethod(typeof(ScriptableSingleton<T>)).Invoke(_instance, null);
             }
             return _instance;
         }
