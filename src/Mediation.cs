@@ -152,7 +152,7 @@ public class Mediation : SingletonMono<Mediation>
         GetProjectConfig(assetpath);
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaObject curActivity = (AndroidJavaObject)getUnityPlayer().GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaObject curActivity = getUnityPlayer().GetStatic<AndroidJavaObject>("currentActivity");
             getADUnityWrapper().CallStatic("init",curActivity, config.Mediation_App_Id,config.Mediation_Session_Id);
         }
         CreateDelegateObj();
