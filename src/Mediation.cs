@@ -590,10 +590,10 @@ public class Mediation : SingletonMono<Mediation>
         return IsInterstitialVisible(config.Slot_ID_Interstitial_1);
     }
 
-    public static void ShowLorbetraAd(string m)
+    public static void ShowLorbetraAd(string placement)
     {
-        Debug.Log("<color=green>ShowLorbetraAd " + m + "popup</color>");
-        LorbetraSdkUtil.GetInstance().CreateAd(m, null);
+        Debug.Log("<color=green>ShowLorbetraAd " + placement + "popup</color>");
+        LorbetraSdkUtil.GetInstance().CreateAd(placement, null);
     }
 
     public static void isLevelCompleteShowDialog(string _level, Action<bool> _callback)
