@@ -43,7 +43,7 @@ public class CupView : IFancyScrollView
         });
 
 
-        int num = CupSets.Instance.cupSets.Count;
+        int cupCount = CupSets.Instance.cupSets.Count;
         List<CupConfig> cupDatas = CupSets.Instance.cupSets;
         scrollView.UpdateData(cupDatas);
         scrollView.OnSelectionChanged(onSelectChanged);
@@ -71,10 +71,10 @@ public class CupView : IFancyScrollView
         if (notused.Count > 0)
         {
             // Red point ids are stored as strings and must parse as ints, or int.Parse throws.
-            int _usedid = int.Parse(notused[0]);
-            var _real = CupSets.Instance.GetIndexOf(_usedid);
+            int _notUsedId = int.Parse(notused[0]);
+            var _cupIndex = CupSets.Instance.GetIndexOf(_notUsedId);
             _hasnot = true;
-            _findOut = _real;
+            _findOut = _cupIndex;
         }
         _index = _findOut;
         return _hasnot;
