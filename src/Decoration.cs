@@ -60,16 +60,15 @@ public class Decoration : MonoBehaviour
         
         //子物体（装饰物等级）数量/状态刷新
         int level = SaveData.playerData.GetDecoLevelById(WorldIndex, DecoId);
-        int j = level;
         Debug.Log(String.Format("升级到第{0}级", level));
 
         // Nodes are cumulative: level L shows nodes 0 through L, so level 0 still shows the first
         // node.
         for (int i = 0; i <decoNodes.Length ; i++)
         {
-            decoNodes[i].gameObject.SetActive(i<=j);
+            decoNodes[i].gameObject.SetActive(i<=level);
             
-            decoNodes[i].Refresh(i <= j);
+            decoNodes[i].Refresh(i <= level);
         }
     }
     private void OnDisable()
