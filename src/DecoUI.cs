@@ -106,10 +106,10 @@ public class DecoUI : Panel
     /// Spends the currency for the next level and upgrades; coin and gem check the balance first
     /// and change nothing when it is short.
     /// </summary>
-    private void upgradeByType(DecoConfig _t,int decoId)
+    private void upgradeByType(DecoConfig decoConfig,int decoId)
     {
-        var cost = _t.Cost;
-        switch (_t.unlockType)
+        var cost = decoConfig.Cost;
+        switch (decoConfig.unlockType)
         {
             case UnlockType.coin:
             {
