@@ -53,12 +53,12 @@ public class RoleSets : ScriptableSingleton<RoleSets>
     /// </summary>
     public RoleConfig GetRandomLockedPetByType(UnlockType _unlockType)
     {
-        var lockedCupIds = data.Where(item => item.unlockWay.unlockType == _unlockType && SaveData.playerData.GetRoleData(item.Id).state == RewardStates.locked);
-        if (lockedCupIds != null)
+        var lockedRoles = data.Where(item => item.unlockWay.unlockType == _unlockType && SaveData.playerData.GetRoleData(item.Id).state == RewardStates.locked);
+        if (lockedRoles != null)
         {
-            if (lockedCupIds.Count() > 0)
+            if (lockedRoles.Count() > 0)
             {
-                var result = Helper.RandomFromList(lockedCupIds.ToList(), 1, new System.Random());
+                var result = Helper.RandomFromList(lockedRoles.ToList(), 1, new System.Random());
                 return result[0];
             }
             else
