@@ -51,8 +51,8 @@ public class ObjectPoolMgr : MonoBehaviour
     public GameObject Alloc(GameObject _prefab, Vector3 _p, Quaternion _r, bool _autoRemove = false,
         float _lifeTime = 0f)
     {
-        var obj = GetPool(_prefab);
-        return obj.Alloc(_p, _r, obj.transform, _autoRemove, _lifeTime);
+        var pool = GetPool(_prefab);
+        return pool.Alloc(_p, _r, pool.transform, _autoRemove, _lifeTime);
     }
 
     public GameObject Alloc(GameObject _prefab, Vector3 _p, Quaternion _r, Transform _parent, bool _autoRemove = false,
@@ -69,8 +69,8 @@ public class ObjectPoolMgr : MonoBehaviour
 
     public GameObject Alloc(string type, Vector3 p, Quaternion r, bool autoRemove = false, float lifeTime = 0f)
     {
-        var obj = GetPool(type);
-        return obj.Alloc(p, r, obj.transform, autoRemove, lifeTime);
+        var pool = GetPool(type);
+        return pool.Alloc(p, r, pool.transform, autoRemove, lifeTime);
     }
 
     /// <summary>
