@@ -6,9 +6,9 @@ public class SpriteCornerPositionTest : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        var temp = m_SpriteRenderer.sprite;
-        var ttt = temp.triangles;
-        var tt = temp.vertices;
+        var sprite = m_SpriteRenderer.sprite;
+        var triangles = sprite.triangles;
+        var vertices = sprite.vertices;
     }
 
     private void OnGUI()
