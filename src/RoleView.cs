@@ -68,9 +68,8 @@ public class RoleView : IFancyScrollView
         if (ids.Count > 0)
         {
             int ccId = int.Parse(ids[0]);
-            int _index_ = ScriptableSingleton<RoleSets>.Instance.GetIndexOf(ccId);
+            index = ScriptableSingleton<RoleSets>.Instance.GetIndexOf(ccId);
             hasNotUsed = true;
-            index = _index_;
         }
         _index = index;
         return hasNotUsed;
