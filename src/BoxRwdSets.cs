@@ -90,8 +90,7 @@ public class BoxRwdSets : ScriptableSingleton<BoxRwdSets>
                         var data = Enumerable.Range(0, propsAmount.Length).Select(index => new Tuple<int, double>(propsAmount[index].amount, propsAmount[index].rate));
 
                         // Exclusive upper bound: props 1, 2 and 3 each come up with equal chance.
-                        var r = rd.Next(1, 4);
-                        boxRwd.Id = r;//Props Id
+                        boxRwd.Id = rd.Next(1, 4);//Props Id
                         boxRwd.amount = Helper.PickWeightedRandom(data,rd);
                         switch (boxRwd.Id)
                         {
