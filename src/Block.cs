@@ -90,9 +90,7 @@ public class Block : MonoBehaviour
     /// </summary>
     public void UpdateBlock(float _deltaTime)
     {
-        BlockState curState = currentState;
-
-        switch (curState)
+        switch (currentState)
         {
             case BlockState.Moving:
                 {
