@@ -76,8 +76,8 @@ public class BoxRwdSets : ScriptableSingleton<BoxRwdSets>
                         break;
                     case BoxRwdType.Role:
 
-                        // Same rule for roles, using RoleSets' GetRandomLockedPetByType.
-                        var roleLocked = ScriptableSingleton<RoleSets>.Instance.GetRandomLockedPetByType(UnlockType.Box);
+                        // Same rule for roles, using RoleSets' GetRandomLockedRoleByType.
+                        var roleLocked = ScriptableSingleton<RoleSets>.Instance.GetRandomLockedRoleByType(UnlockType.Box);
                         if (roleLocked != null)
                         {
                             boxRwd.Id = roleLocked.Id;

@@ -51,7 +51,7 @@ public class RoleSets : ScriptableSingleton<RoleSets>
     /// <summary>
     /// Picks a random still-locked role with the given unlock type, or null when none match.
     /// </summary>
-    public RoleConfig GetRandomLockedPetByType(UnlockType _unlockType)
+    public RoleConfig GetRandomLockedRoleByType(UnlockType _unlockType)
     {
         var lockedRoles = data.Where(item => item.unlockWay.unlockType == _unlockType && SaveData.playerData.GetRoleData(item.Id).state == RewardStates.locked);
         if (lockedRoles != null)
