@@ -118,25 +118,25 @@ public class RoleView : IFancyScrollView
                     case UnlockType.score:
                         chooseBtn.gameObject.SetActive(false);
                         proceed.gameObject.SetActive(true);
-                        proceed.value = (float)SaveData.playerData.BestScore / (float)confing.cost;
+                        proceed.value = (float)SaveData.playerData.BestScore / confing.cost;
                         proceedText.text = $"{SaveData.playerData.BestScore}/{confing.cost}";
                         break;
                     case UnlockType.gameTimes:
                         chooseBtn.gameObject.SetActive(false);
                         proceed.gameObject.SetActive(true);
-                        proceed.value = (float)SaveData.playerData.GameTimes / (float)confing.cost;
+                        proceed.value = (float)SaveData.playerData.GameTimes / confing.cost;
                         proceedText.text = $"{SaveData.playerData.GameTimes}/{confing.cost}";
                         break;
                     case UnlockType.signInTimes:
                         chooseBtn.gameObject.SetActive(false);
                         proceed.gameObject.SetActive(true);
-                        proceed.value = (float)SaveData.playerData.SignInGameTimes / (float)confing.cost;
+                        proceed.value = (float)SaveData.playerData.SignInGameTimes / confing.cost;
                         proceedText.text = $"{SaveData.playerData.SignInGameTimes}/{confing.cost}";
                         break;
                     case UnlockType.ad:
                         chooseBtn.gameObject.SetActive(false);
                         proceed.gameObject.SetActive(true);
-                        proceed.value = (float)SaveData.playerData.watchedAdTimes / (float)confing.cost;
+                        proceed.value = (float)SaveData.playerData.watchedAdTimes / confing.cost;
                         proceedText.text = $"{SaveData.playerData.watchedAdTimes}/{confing.cost}";
                         break;
                     // Box unlocks keep the default text and the icon sprite from the previous
